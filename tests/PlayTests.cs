@@ -196,8 +196,10 @@ public class PlayTests
         UI.OnMain();
         Assert.True(Engine.Scene == "Loading" && PlayUI.IsSplashShow);
         var output = new System.IO.StringWriter();
+        var console = System.Console.Out;
         System.Console.SetOut(output);
         UI.RateUs();
+        System.Console.SetOut(console);
         Assert.Contains("Open https://play.google.com/store/apps/details?id=com.example.game", output.ToString());
     }
 }
