@@ -107,6 +107,8 @@ public class Enemy : MonoBehaviour {
 	 * Desactivando enemigo al ser golpeado.
 	 */
 	public void EnemyHit (){
+		// The Animator is disabled only at death, so a dead enemy that is hit again is not counted twice.
+		if (!EnemyAnim.enabled) return;
 		// Stopping by name works because the coroutine was started by name, and it keeps a pending
 		// patrol pause from re-enabling the agent after death.
 		StopCoroutine("StopAndMOveToNextPoint");

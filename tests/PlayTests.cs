@@ -175,6 +175,7 @@ public class PlayTests
         Program.Load(level);
         Program.Run(2);
         E(1).EnemyHit();
+        E(1).EnemyHit();
         Program.Run(3);
         Assert.False(Agent(1).enabled || E(1).GetComponent<Animator>().enabled || E(1).GetComponentInChildren<SpriteRenderer>().enabled);
         Assert.Equal("Enemy 1 / 2", UI.EnemySoldiersLeftText.text);
