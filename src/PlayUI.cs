@@ -284,9 +284,9 @@ public class PlayUI : MonoBehaviour {
             GameOverText.text = "Mission Fail";
             OnGameOver();
             StopCoroutine("TimerCo");
-            GameObject[] walkways;
-            walkways = GameObject.FindGameObjectsWithTag("Enemy");
-            foreach (GameObject enemyobj in walkways)
+            GameObject[] enemies;
+            enemies = GameObject.FindGameObjectsWithTag("Enemy");
+            foreach (GameObject enemyobj in enemies)
             {
                 // Every object tagged Enemy needs an Enemy component.
                 enemyobj.GetComponent<Enemy>().PlayerDied();
