@@ -8,7 +8,7 @@ public class Enemy : MonoBehaviour {
 	private Animator EnemyAnim; // Animator para el enemigo.
 	public Transform[] WalkingPoint; // Arreglo de puntos por los que el enemigo patrulla
 	
-	private NavMeshAgent naveagent;
+	private NavMeshAgent navagent;
 	private int currentwalkpoint;
 	private PlayUI playui;
 	private Transform Player;
@@ -21,9 +21,9 @@ public class Enemy : MonoBehaviour {
 	 * Asignación de variables previo a la ejecución.
 	 */
 	void Awake(){
-		naveagent = GetComponent<NavMeshAgent>();
+		navagent = GetComponent<NavMeshAgent>();
 		// WalkingPoint must hold at least one point, since patrol begins at index 0 here.
-		naveagent.SetDestination(WalkingPoint[currentwalkpoint].position);
+		navagent.SetDestination(WalkingPoint[currentwalkpoint].position);
 		Player = GameObject.FindGameObjectWithTag("Player").transform;
 	}
 
@@ -47,7 +47,7 @@ public class Enemy : MonoBehaviour {
 				if (!EnemyAnim.GetCurrentAnimatorStateInfo (0).IsName ("Fire")) {
 					// Speed 0 holds the enemy in place while firing; the state check stops this
 					// from re-running every frame.
-					naveagent.speed = 0;
+					navagent.speed = 0;
 					EnemyAnim.SetBool ("Fire", true);
 				}
 				Debug.Log ("AttackPlayer");
@@ -56,15 +56,15 @@ public class Enemy : MonoBehaviour {
 				if (!EnemyAnim.GetCurrentAnimatorStateInfo (0).IsName ("Run")) {
 					EnemyAnim.SetBool ("Run", true);
 					EnemyAnim.SetBool ("Fire", false);
-					naveagent.speed = 4;
-					if (!naveagent.enabled) {
-						naveagent.enabled = true;
+					navagent.speed = 4;
+					if (!navagent.enabled) {
+						navagent.enabled = true;
 
 					}
 				}
 				// The chase target is refreshed every frame, so the agent follows the player's
 				// current position.
-				naveagent.destination = Player.position;
+				navagent.destination = Player.position;
 				Debug.Log ("FollowPlayer");
 			}
 		} 
@@ -95,11 +95,11 @@ public class Enemy : MonoBehaviour {
 
 			// The agent stays disabled for the 3 second pause and is re-enabled before
 			// SetDestination, which a disabled agent cannot take.
-			naveagent.enabled = false;
+			navagent.enabled = false;
 			yield return new WaitForSeconds (3);
 			EnemyAnim.SetBool ("Idle", false);
-			naveagent.enabled = true;
-			naveagent.SetDestination (WalkingPoint [currentwalkpoint].position);
+			navagent.enabled = true;
+			navagent.SetDestination (WalkingPoint [currentwalkpoint].position);
 		}
 	}
 	
@@ -117,14 +117,14 @@ public class Enemy : MonoBehaviour {
 		GetComponent<AudioSource> ().volume = 1.0f;
 		GetComponent<AudioSource> ().PlayOneShot (EnemyDie);
 		playui.enemyLeft();
-		naveagent.enabled = false;
+		navagent.enabled = false;
 		GetComponentInChildren<SpriteRenderer>().enabled = false;
 	}
 
 	public void AlertEnemy(){
 		Debug.Log ("Alert Enemy");
 		EnemyAnim.SetBool ("Run", true);
-		naveagent.enabled = true;
+		navagent.enabled = true;
 		transform.LookAt(GameObject.FindGameObjectWithTag("Player").transform.position);
 		FollowPlayer = true;
 	}
