@@ -140,19 +140,19 @@ public class Enemy : MonoBehaviour {
 		// (15%) aims off by (+2,+1,+3), and the remaining 35% aims off by (-2,-1,-3).
 		float value = Random.value;
 		
-		GameObject lgun = (GameObject) Instantiate(Bullet, OwnFirePoint.transform.position,OwnFirePoint.transform.rotation);
+		GameObject firedBullet = (GameObject) Instantiate(Bullet, OwnFirePoint.transform.position,OwnFirePoint.transform.rotation);
 		if(value < 0.5){
 			GameObject Target = GameObject.FindGameObjectWithTag("Hit");
 			transform.LookAt(Target.transform.position);
-			lgun.transform.LookAt(Target.transform.position);
+			firedBullet.transform.LookAt(Target.transform.position);
 		}else if(value <0.65){
 			GameObject Target = GameObject.FindGameObjectWithTag("Hit");
 			transform.LookAt(Target.transform.position);
-			lgun.transform.LookAt(new Vector3 (Target.transform.position.x+2, Target.transform.position.y+1, Target.transform.position.z+3));
+			firedBullet.transform.LookAt(new Vector3 (Target.transform.position.x+2, Target.transform.position.y+1, Target.transform.position.z+3));
 		}else{
 			GameObject Target = GameObject.FindGameObjectWithTag("Hit");
 			transform.LookAt(Target.transform.position);
-			lgun.transform.LookAt(new Vector3 (Target.transform.position.x-2, Target.transform.position.y-1, Target.transform.position.z-3));
+			firedBullet.transform.LookAt(new Vector3 (Target.transform.position.x-2, Target.transform.position.y-1, Target.transform.position.z-3));
 		}
 		GetComponent<AudioSource> ().volume = 0.5f;
 		GetComponent<AudioSource> ().PlayOneShot (Shoot);
